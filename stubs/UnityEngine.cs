@@ -29,7 +29,6 @@ namespace UnityEngine
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator *(float d, Vector3 a) => a * d;
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) =>
 			new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -42,7 +41,6 @@ namespace UnityEngine
 			double r = degrees * Math.PI / 180, c = Math.Cos(r), s = Math.Sin(r);
 			return new Vector3((float)(x * c - y * s), (float)(x * s + y * c), z);
 		}
-		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
 	}
 
 	public struct Color
@@ -111,6 +109,7 @@ namespace UnityEngine
 		}
 		public T GetComponent<T>() => GetComponents<T>().FirstOrDefault();
 		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
+		public override string ToString() => $"{name} active={activeSelf}";
 	}
 
 	public class Component
@@ -163,6 +162,7 @@ namespace UnityEngine
 		public void Play() { isPlaying = true; Debug.Log($"[audio] {who} plays {clip?.name} loop={loop}"); }
 		public void Stop() { isPlaying = false; Debug.Log($"[audio] {who} stops {clip?.name}"); }
 		public void PlayOneShot(AudioClip clip) { Debug.Log($"[audio] {who} one-shot {clip?.name}"); }
+		public override string ToString() => $"{who} clip={clip?.name} playing={isPlaying} loop={loop} volume={volume}";
 	}
 
 	public class Texture2D
@@ -254,7 +254,7 @@ namespace UnityEngine
 	public static class Engine
 	{
 		public static readonly List<GameObject> objects = new List<GameObject>();
-		public static float frameTime = 1 / 60f;
+		const float frameTime = 1 / 60f;
 		public static int frame { get; private set; }
 		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 

@@ -25,7 +25,7 @@ public static class Play
 		Engine.Unload();
 	}
 
-	public static void Execute(string[] words) {
+	static void Execute(string[] words) {
 		if (words.Length == 0)
 			return;
 		if (words[0] == "tap")
