@@ -261,14 +261,11 @@ namespace UnityEngine
 		static IEnumerable<MonoBehaviour> Behaviours(bool activeOnly) =>
 			objects.Where(o => !activeOnly || o.activeInHierarchy).SelectMany(o => o.GetComponents<MonoBehaviour>()).ToArray();
 
-		// Calls a script's method by name, if it has one; an IEnumerator Start runs as a coroutine.
+		// Calls a script's method by name, if it has one.
 		internal static object Call(MonoBehaviour target, string name, params object[] args) {
 			MethodInfo m = target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
 				null, args.Select(a => a.GetType()).ToArray(), null);
-			object result = m?.Invoke(target, args);
-			if (name == "Start" && result is IEnumerator start)
-				target.StartCoroutine(start);
-			return result;
+			return m?.Invoke(target, args);
 		}
 
 		// Awake and OnEnable of each object in scene order, then Start of each.
@@ -277,8 +274,10 @@ namespace UnityEngine
 				Call(b, "Awake");
 				Call(b, "OnEnable");
 			}
+			// An IEnumerator Start runs as a coroutine.
 			foreach (MonoBehaviour b in Behaviours(true))
-				Call(b, "Start");
+				if (Call(b, "Start") is IEnumerator start)
+					b.StartCoroutine(start);
 		}
 
 		public static void Frame(bool tap = false) {
