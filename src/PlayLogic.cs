@@ -140,10 +140,10 @@ public class PlayLogic : MonoBehaviour {
       redLineCollider.enabled = true;
     }
     float toAngle;
-    if(!left){
+    if(angle < 0){
       // The fake circle lands between the line and the real target, at least 10 degrees short of
       // it.
-      toAngle = Random.Range(angle-10f, 0f);
+      toAngle = Random.Range(angle+10f, 0f);
     }else{
       toAngle = Random.Range(0f, angle-10f);
     }

@@ -30,12 +30,13 @@ public class SoundManager : MonoBehaviour {
         // The MUSIC enum value is the array index, so enum order must match the musics order.
         AudioClip newClip = musics[(int)clip];
 
+        // Stops a running fade so it can't lower or stop the requested track.
+        StopCoroutine("FadeOutMusicProcess");
         // The same clip already playing is left alone, so it doesn't restart from the beginning.
         if(mainAudio.clip == newClip && mainAudio.isPlaying) {
+            mainAudio.volume = 1f;
             return;
         }
-        // Stops a running fade so it can't lower the new track's volume.
-        StopCoroutine("FadeOutMusicProcess");
 
         mainAudio.clip = newClip;   
         mainAudio.loop = true;

@@ -26,7 +26,7 @@ public class UIDownloadTexture : MonoBehaviour {
 
 	IEnumerator Load() {
 		if (string.IsNullOrEmpty(_URL)) {
-			yield return null;
+			yield break;
 		}
 
 		WWW www = new WWW(_URL);
@@ -35,6 +35,7 @@ public class UIDownloadTexture : MonoBehaviour {
 		// On error the previous texture and isReady stay as they were.
 		if (!string.IsNullOrEmpty(www.error)) {
 			Debug.Log(www.error);
+			www.Dispose();
 			yield break;
 		}
 		

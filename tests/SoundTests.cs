@@ -31,6 +31,13 @@ public class SoundTests : SceneTest
 		Engine.Run(3);
 		Assert.True(sound.mainAudio.isPlaying);
 		Assert.Equal(1, sound.mainAudio.volume);
+		// The same track asked for while it still plays and fades.
+		sound.FadeOutMusic();
+		Engine.Run(0.5f);
+		sound.PlayMusic(MUSIC.MAIN);
+		Engine.Run(3);
+		Assert.True(sound.mainAudio.isPlaying);
+		Assert.Equal(1, sound.mainAudio.volume);
 	}
 
 	[Fact]
