@@ -131,9 +131,9 @@ public class PlayLogic : MonoBehaviour {
     } else {
       // Ratio 1.0 gives 160, ratio 1.3 gives 112, clamped up to 120, so faster levels place
       // targets closer.
-      float archangel = 160.0f - 160.0f*(ratio - 1);
-      archangel = Mathf.Clamp(archangel, 120, 160);
-      angle = Random.Range(40, (int)archangel);
+      float arcAngle = 160.0f - 160.0f*(ratio - 1);
+      arcAngle = Mathf.Clamp(arcAngle, 120, 160);
+      angle = Random.Range(40, (int)arcAngle);
       if(!left){
         angle *= -1;
       }
